@@ -77,8 +77,7 @@ namespace Common.Sage.DB.Model
 
         /// <summary>
         /// Returns how many levels are filled, found by taking the first empty level type. Example:
-        /// Typ1 = 3, Typ2 = 5 and Typ3 = 0 gives 2. When no level is set and when all five are set,
-        /// the result is 0 in both cases, so a caller cannot tell those two apart.
+        /// Typ1 = 3, Typ2 = 5 and Typ3 = 0 gives 2. No level set gives 0 and all five set gives 5.
         /// </summary>
         public virtual int LastPoziom()
         {
@@ -104,7 +103,7 @@ namespace Common.Sage.DB.Model
             }
             else
             {
-                return 0;
+                return 5;
             }
         }
 
