@@ -11,6 +11,7 @@ namespace Common.Sage.DB.Model
         public DokumentSaveMap()
         {
             Table("[FK].[dokumenty]");
+            Polymorphism.Explicit();
             // Lazy loading needs every mapped member of the class to be virtual, so NHibernate can
             // build a proxy over it.
             LazyLoad();

@@ -13,6 +13,7 @@ namespace Common.Sage.DB.Model;
             // Keep this column list in step with ZapisyMap, or one mapping will read or write
             // fields the other ignores.
             Table("[FK].[zapisy]");
+            Polymorphism.Explicit();
             LazyLoad();
 
             // Id is left for the database to assign on insert, so it is read back after saving and

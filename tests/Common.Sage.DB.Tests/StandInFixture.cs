@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using System.IO;
 using Common.Sage.DB;
 using SqlServerStandIn;
 using Xunit;
@@ -7,7 +8,8 @@ using Xunit;
 namespace Common.Sage.DB.Tests
 {
     /// <summary>
-    /// Serwer zastępczy SQL Server (stubs/SqlServer) uruchomiony w procesie testów na wolnym porcie
+    /// Serwer zastępczy SQL Server (stubs/SqlServer) uruchomiony w procesie testów na wolnym porcie,
+    /// z bazą księgową FK_DEMO ze skryptu seed.sql
     /// </summary>
     public sealed class StandInFixture : IDisposable
     {
@@ -18,6 +20,7 @@ namespace Common.Sage.DB.Tests
         public StandInFixture()
         {
             catalog = new Catalog("15.0.2000.5");
+            catalog.RunScript(Path.Combine(AppContext.BaseDirectory, "seed.sql"));
             server = new TdsServer(catalog);
             Port = server.Start(0);
         }
