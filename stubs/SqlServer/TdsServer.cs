@@ -68,16 +68,26 @@ namespace SqlServerStandIn
                     while ((msg = ReadMessage(stream, out byte type, out byte status)) != null)
                     {
                         var w = new TokenWriter();
-                        if ((status & 0x08) != 0) session.Reset();
-                        switch (type)
+                        try
                         {
-                            case 0x12: Prelogin(w); break;
-                            case 0x10: if (!Login(msg, session, w)) { Send(stream, w); return; } break;
-                            case 0x01: session.Execute(Encoding.Unicode.GetString(msg, SkipHeaders(msg), msg.Length - SkipHeaders(msg)), null, w, false); break;
-                            case 0x03: Rpc(msg, session, w); break;
-                            case 0x0E: Transaction(msg, session, w); break;
-                            case 0x06: w.Done(0xFD, 0x20, 0, 0); break;
-                            default: w.Error("Unsupported TDS message type " + type); w.Done(0xFD, 0x02, 0, 0); break;
+                            if ((status & 0x08) != 0) session.Reset();
+                            switch (type)
+                            {
+                                case 0x12: Prelogin(w); break;
+                                case 0x10: if (!Login(msg, session, w)) { Send(stream, w); return; } break;
+                                case 0x01: session.Execute(Encoding.Unicode.GetString(msg, SkipHeaders(msg), msg.Length - SkipHeaders(msg)), null, w, false); break;
+                                case 0x03: Rpc(msg, session, w); break;
+                                case 0x0E: Transaction(msg, session, w); break;
+                                case 0x06: w.Done(0xFD, 0x20, 0, 0); break;
+                                default: throw new NotSupportedException("TDS message type " + type);
+                            }
+                        }
+                        catch (Exception e) when (!(e is IOException))
+                        {
+                            // Nieobsługiwana postać żądania: błąd dla klienta zamiast końca serwera
+                            w = new TokenWriter();
+                            w.Error(e.Message);
+                            w.Done(0xFD, 0x02, 0, 0);
                         }
                         Send(stream, w);
                     }
@@ -229,7 +239,7 @@ namespace SqlServerStandIn
                 w.Done(0xFE, 0x02, 0, 0);
                 return;
             }
-            session.Execute((string)values[0].Value, values.GetRange(Math.Min(2, values.Count), values.Count - Math.Min(2, values.Count)), w, true);
+            session.Execute((string)values[0].Value, values.Skip(2).ToList(), w, true);
         }
 
         /// <summary>
