@@ -254,9 +254,10 @@ namespace SqlServerStandIn
                     string statement = Placeholder.Replace(Rewrite(statements[i]), m => literals[int.Parse(m.Groups[1].Value)]);
                     var result = new TokenWriter();
                     long count = Statement(statement, parameters, result);
-                    w.Bytes(result.ToArray());
+                    byte[] rows = result.ToArray();
+                    w.Bytes(rows);
                     if (count < 0) w.Done(done, more, 0, 0);
-                    else w.Done(done, (ushort)(more | 0x10), (ushort)(result.ToArray().Length > 0 ? 0xC1 : 0), count);
+                    else w.Done(done, (ushort)(more | 0x10), (ushort)(rows.Length > 0 ? 0xC1 : 0), count);
                 }
                 if (statements.Length == 0 && !rpc) w.Done(done, 0, 0, 0);
             }
@@ -294,8 +295,7 @@ namespace SqlServerStandIn
             s = OffsetFetch.Replace(s, m => " LIMIT " + (m.Groups[2].Success ? m.Groups[2].Value : "-1") + " OFFSET " + m.Groups[1].Value);
             return ThreePart.Replace(s, m =>
             {
-                string database = catalog.Find(Unquote(m.Groups[1].Value));
-                if (database == null) throw new SqlError("Database '" + Unquote(m.Groups[1].Value) + "' does not exist. Make sure that the name is entered correctly.", 911);
+                string database = Existing(Unquote(m.Groups[1].Value));
                 string schema = Unquote(m.Groups[2].Value);
                 if (database == Database) return "[" + schema + "]." + m.Groups[3].Value;
                 string alias = database + "." + schema;
@@ -304,6 +304,14 @@ namespace SqlServerStandIn
                 Attach(alias, database, schema);
                 return "[" + alias + "]." + m.Groups[3].Value;
             });
+        }
+
+        /// <summary>
+        /// Nazwa istniejącej bazy; brak bazy to błąd 911, jak w SQL Server
+        /// </summary>
+        string Existing(string name)
+        {
+            return catalog.Find(name) ?? throw new SqlError("Database '" + name + "' does not exist. Make sure that the name is entered correctly.", 911);
         }
 
         static string Unquote(string name)
@@ -332,8 +340,7 @@ namespace SqlServerStandIn
             }
             if ((m = Use.Match(sql)).Success)
             {
-                string database = catalog.Find(Unquote(m.Groups[1].Value));
-                if (database == null) throw new SqlError("Database '" + Unquote(m.Groups[1].Value) + "' does not exist. Make sure that the name is entered correctly.", 911);
+                string database = Existing(Unquote(m.Groups[1].Value));
                 Switch(database);
                 AttachSchemas();
                 w.EnvChange(1, w.BVarChar(database), w.BVarChar(database));
