@@ -68,8 +68,8 @@ namespace Common.Sage.DB.Model
         {
             Table("[FK].[rejVat]");
             LazyLoad();
-            // No generator is given, so the caller must supply the Id before saving a new entry.
-            Id(x => x.Id);
+            // The key is assigned, so the caller must supply the Id before saving a new entry.
+            Id(x => x.Id).GeneratedBy.Assigned();
             Map(x => x.Def).Column("def");
             Map(x => x.Okres).Column("okres");
             Map(x => x.RokDok).Column("rokDok");

@@ -31,8 +31,8 @@ namespace Common.Sage.DB.Model
             Table("[SSCommon].[STCompanyData]");
             LazyLoad();
 
-            // No generator is set, so the key is taken as assigned and must be set before saving.
-            Id(x => x.Id);
+            // The key is taken as assigned and must be set before saving.
+            Id(x => x.Id).GeneratedBy.Assigned();
             Map(x => x.Name).Column("Name");
             Map(x => x.ShortName).Column("ShortName");
             Map(x => x.NIP).Column("NIP");

@@ -27,11 +27,6 @@ namespace Common.Sage.DB.Tests
             return new DokumentSave { RokId = rokId, Skrot = skrot, Wzorzec = wzorzec, Datadok = datadok, Nazwa = skrot + " " + datadok.ToString("s"), Kwota = 123.45m, Uid = Guid.NewGuid() };
         }
 
-        static void ClearError()
-        {
-            typeof(DbCore).GetProperty(nameof(DbCore.Error)).SetValue(null, string.Empty);
-        }
-
         [Fact]
         public void GetDatabaseSage_ListsAccountingDatabasesWithCompany()
         {
@@ -115,6 +110,10 @@ namespace Common.Sage.DB.Tests
             Assert.Equal((dokument.Nazwa, 123.45m, new DateTime(2025, 1, 2)), (odczyt.Nazwa, odczyt.Kwota, odczyt.Datadok));
             var konto = Assert.Single(DbCore.GetKontaByDoc(dokument.Id, "1"));
             Assert.Equal(("201-3", 10.5m, "pozycja"), (konto.Konto, konto.Kwota, konto.Opis));
+
+            DbCore.Save(new RejVat { Id = 50, Def = 1, RokDok = 1, Nip = "5555", Brutto = 246m, Netto = 200m, Vat = 46m });
+            var rejestr = DbCore.GetList<RejVat>().Single(x => x.Id == 50);
+            Assert.Equal(("5555", 246m, 200m, 46m), (rejestr.Nip, rejestr.Brutto, rejestr.Netto, rejestr.Vat));
         }
 
         [Fact]
@@ -191,14 +190,13 @@ namespace Common.Sage.DB.Tests
             var odczyt = DbCore.GetDocById(dokument.Id, 1);
             odczyt.Nazwa = "zmieniony";
             odczyt.Kwota = 99m;
-            ClearError();
+
+            DbCore.Update(new Dokumenty { Id = 424242, RokId = 1, Nazwa = "brak" });
+            Assert.Contains("row count", DbCore.Error);
 
             DbCore.Update(odczyt);
             Assert.Equal(string.Empty, DbCore.Error);
             Assert.Equal(("zmieniony", 99m), (DbCore.GetDocById(dokument.Id, 1).Nazwa, DbCore.GetDocById(dokument.Id, 1).Kwota));
-
-            DbCore.Update(new Dokumenty { Id = 424242, RokId = 1, Nazwa = "brak" });
-            Assert.Contains("row count", DbCore.Error);
         }
 
         [Fact]
@@ -206,13 +204,13 @@ namespace Common.Sage.DB.Tests
         {
             var dokument = Dokument(1, "RM", 951, new DateTime(2025, 6, 1));
             DbCore.Save(dokument);
-            ClearError();
-
-            Assert.True(DbCore.Remove(DbCore.GetDocById(dokument.Id, 1)));
-            Assert.Empty(DbCore.GetDoc(1, "RM"));
 
             Assert.False(DbCore.Remove(new DaneKh { Id = 424242, nazwa = "brak" }));
             Assert.Contains("row count", DbCore.Error);
+
+            Assert.True(DbCore.Remove(DbCore.GetDocById(dokument.Id, 1)));
+            Assert.Equal(string.Empty, DbCore.Error);
+            Assert.Empty(DbCore.GetDoc(1, "RM"));
         }
     }
 }

@@ -29,9 +29,8 @@ namespace Common.Sage.DB
         /// </summary>
         static NHibernate.Cfg.Configuration Cfg = null;
         /// <summary>
-        /// Holds the message of the last failure caught by Update or Remove, which report errors
-        /// here instead of throwing. No shown code resets it, so an old message stays after a later
-        /// successful call.
+        /// Holds the message of the failure caught by the last Update or Remove, which report errors
+        /// here instead of throwing, or an empty string when that call succeeded.
         /// </summary>
         public static string Error { get; private set; } = string.Empty;
 
@@ -466,6 +465,7 @@ namespace Common.Sage.DB
 
         public static void Update(object objectSave)
         {
+            Error = string.Empty;
             try
             {
                 using (ISession session = CreateSession())
@@ -487,6 +487,7 @@ namespace Common.Sage.DB
 
         public static bool Remove(object objectSave)
         {
+            Error = string.Empty;
             try
             {
                 using (ISession session = CreateSession())
