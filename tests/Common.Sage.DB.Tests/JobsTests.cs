@@ -35,12 +35,14 @@ namespace Common.Sage.DB.Tests
             db.Sql("Druga", "CREATE TABLE SSCommon.STCompanyData (Id INT, ShortName NVARCHAR(50))");
             db.NewDatabase("Obca");
             db.Sql("Obca", "CREATE TABLE SSCommon.STCompanyData (Id INT, ShortName NVARCHAR(50))");
+            db.Sql("master", "INSERT INTO sys.databases (name, state_desc) VALUES ('Niedostepna', 'ONLINE')");
 
             var bazy = DbCore.GetDatabaseSage(db.Cs("master"));
 
             Assert.Equal("Firma Demo", bazy[Baza]);
             Assert.Equal(string.Empty, bazy["Druga"]);
             Assert.DoesNotContain("Obca", bazy.Keys);
+            Assert.DoesNotContain("Niedostepna", bazy.Keys);
         }
 
         [Fact]

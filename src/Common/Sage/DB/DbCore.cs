@@ -134,7 +134,7 @@ namespace Common.Sage.DB
             // returns null instead of throwing. Callers must tell null apart from an empty table.
             try
             {
-                SqlConnection con = new SqlConnection(cs);
+                using SqlConnection con = new SqlConnection(cs);
                 con.Open();
                 SqlCommand cmd = new SqlCommand(query, con);
                 SqlDataAdapter sda = new SqlDataAdapter(query, con);
@@ -189,7 +189,7 @@ namespace Common.Sage.DB
         public static Dictionary<string, string> GetDatabaseSage(string cs)
         {
             // The key is the database name and the value is the company short name, or an empty
-            // string when STCompanyData has no rows.
+            // string when STCompanyData has no rows or cannot be read.
             Dictionary<string, string> listDB = new Dictionary<string, string>();
             try
             {
@@ -197,11 +197,11 @@ namespace Common.Sage.DB
                 foreach (string s in rList)
                 {
                     // A database counts only if it carries the extended property
-                    // Sage.PL.DatabaseType. With no wildcard, LIKE acts here as a comparison under
-                    // the database collation.
+                    // Sage.PL.DatabaseType; one that cannot be probed is skipped. With no wildcard,
+                    // LIKE acts here as a comparison under the database collation.
                     string script = $"select COUNT(*) from {QuoteName(s)}.sys.extended_properties WHERE name LIKE 'Sage.PL.DatabaseType'";
                     DataTable dt = ExecuteScriptResult(cs, script);
-                    if (dt.Rows.Count > 0 && Convert.ToInt32(dt.Rows[0][0].ToString()) > 0)
+                    if (dt != null && dt.Rows.Count > 0 && Convert.ToInt32(dt.Rows[0][0].ToString()) > 0)
                     {
                         //pobieramy jeszcze patametr firmy
                         string company = GetCompanyName(cs, s);
@@ -227,6 +227,7 @@ namespace Common.Sage.DB
             "WHERE state_desc LIKE 'ONLINE' " +
             "AND name NOT IN('master', 'tempdb', 'model', 'msdb')";
             DataTable dt = ExecuteScriptResult(cs, script);
+            if (dt == null) throw new Exception(MainLang.error_db_conn);
             if (dt.Rows.Count > 0)
             {
                 for (int i = 0; i < dt.Rows.Count; i++)
@@ -249,7 +250,7 @@ namespace Common.Sage.DB
             // defined.
             string script = $"SELECT TOP 1 ShortName FROM {QuoteName(dbName)}.SSCommon.STCompanyData";
             DataTable dt = ExecuteScriptResult(cs, script);
-            if (dt.Rows.Count > 0)
+            if (dt != null && dt.Rows.Count > 0)
                 return dt.Rows[0][0].ToString();
             else
                 return string.Empty;
@@ -286,6 +287,7 @@ namespace Common.Sage.DB
                 ".[FK].[dokumenty] WHERE datadok between '{1}' and '{2}' and wzorzec={3}",
                 dbName, start.ToString("yyyy-MM-dd"), stop.ToString("yyyy-MM-dd"),typ);
             DataTable dt = ExecuteScriptResult(cs, script);
+            if (dt == null) throw new Exception(MainLang.error_db_conn);
             if (dt.Rows.Count > 0)
                 return Convert.ToInt32(dt.Rows[0][0].ToString());
             return 0;
