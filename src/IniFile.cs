@@ -1,10 +1,8 @@
 using System;
 using System.ComponentModel.DataAnnotations.Schema;
-using Mobevo.Lang;
 using FluentNHibernate.Mapping;
 using NHibernate;
 using NHibernate.Criterion;
-using HibernateQuery = Mobevo.Lang.HibernateQuery;
 
 namespace Common.Sage.DB.Model
 {

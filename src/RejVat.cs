@@ -1,9 +1,7 @@
 using System;
 using System.ComponentModel.DataAnnotations.Schema;
 using NHibernate.Criterion;
-using Mobevo.Lang;
 using FluentNHibernate.Mapping;
-using HibernateQuery = Mobevo.Lang.HibernateQuery;
 
 namespace Common.Sage.DB.Model
 {

@@ -1,6 +1,5 @@
 using System;
 using System.ComponentModel.DataAnnotations.Schema;
-using Mobevo.Lang;
 using FluentNHibernate.Mapping;
 using NHibernate;
 using NHibernate.Criterion;
