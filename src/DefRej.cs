@@ -15,9 +15,9 @@ namespace Common.Sage.DB.Model
 
     }
 
-    public class DefRejkMap : ClassMap<DefRej>
+    public class DefRejMap : ClassMap<DefRej>
     {
-        public DefRejkMap()
+        public DefRejMap()
         {
             Table("[FK].[defRej]");
             // NHibernate never writes changes for this class; register definitions are only read.
