@@ -89,18 +89,17 @@ namespace Common.Sage.DB.Model
         /// </summary>
         public override bool Equals(object obj)
         {
-            Zapisy pv = null;
-            pv = obj as Zapisy;
-            if (pv == null)
+            Zapisy other = obj as Zapisy;
+            if (other == null)
             {
                 return false;
             }
 
-            if (object.ReferenceEquals(this, pv))
+            if (object.ReferenceEquals(this, other))
             {
                 return true;
             }
-            return pv.RokId == RokId && pv.Id == Id;
+            return other.RokId == RokId && other.Id == Id;
         }
 
         /// <summary>
