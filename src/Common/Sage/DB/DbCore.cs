@@ -136,7 +136,6 @@ namespace Common.Sage.DB
             {
                 using SqlConnection con = new SqlConnection(cs);
                 con.Open();
-                SqlCommand cmd = new SqlCommand(query, con);
                 SqlDataAdapter sda = new SqlDataAdapter(query, con);
                 DataTable resultTable = new DataTable();
                 sda.Fill(resultTable);
