@@ -7,8 +7,7 @@ using NHibernate.Criterion;
 namespace Common.Sage.DB.Model
 {
     /// <summary>
-    /// A settlement row. It is shown without a map, so it is persisted only if a map is defined for
-    /// it somewhere else.
+    /// A settlement row of FK.rozrachunki, mapped by rozrachunkiMap.
     /// </summary>
     public class rozrachunki
     {
