@@ -42,7 +42,7 @@ namespace Common.Sage.DB.Tests
             using (var catalog = new Catalog("10.50.1600.1"))
             using (var server = new TdsServer(catalog))
             {
-                string cs = "Server=127.0.0.1," + server.Start(0) + ";Database=master;User Id=sa;Password=x";
+                string cs = StandInFixture.Cs(server.Start(0), "master");
                 Assert.NotNull(DbCore.ExecuteScriptResult(cs, "CREATE SCHEMA FK"));
                 Assert.NotNull(DbCore.ExecuteScriptResult(cs, "CREATE SCHEMA SSCommon"));
                 Assert.True(DbCore.CreateFactory(cs, create: true));
@@ -62,7 +62,7 @@ namespace Common.Sage.DB.Tests
             probe.Start();
             int port = ((IPEndPoint)probe.LocalEndpoint).Port;
             probe.Stop();
-            var e = Assert.ThrowsAny<Exception>(() => DbCore.CreateFactory("Server=127.0.0.1," + port + ";Database=master;User Id=sa;Password=x;Connect Timeout=2"));
+            var e = Assert.ThrowsAny<Exception>(() => DbCore.CreateFactory(StandInFixture.Cs(port, "master") + ";Connect Timeout=2"));
             Assert.Equal(MainLang.error_db_conn, e.Message);
         }
 

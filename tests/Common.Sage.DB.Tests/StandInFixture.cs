@@ -27,7 +27,12 @@ namespace Common.Sage.DB.Tests
 
         public string Cs(string database)
         {
-            return "Server=127.0.0.1," + Port + ";Database=" + database + ";User Id=sa;Password=x";
+            return Cs(Port, database);
+        }
+
+        public static string Cs(int port, string database)
+        {
+            return "Server=127.0.0.1," + port + ";Database=" + database + ";User Id=sa;Password=x";
         }
 
         /// <summary>
